@@ -389,7 +389,7 @@ namespace Sollevo.ProcessAssessmentTool
                         {
                             // Response
                             if (question.GetType() == typeof(QuestionChoice))
-                                size = PrintText(ref PrintItems, ref page, ref isNewPage, ref e, ref gr, pageTop, e.MarginBounds.X + e.MarginBounds.Width - scoreWidth - responseWidth, responseWidth, e.MarginBounds.Height + e.MarginBounds.Y - pageTop, question.Value == null ? " " : ((QuestionChoice)question).Choices[question.Value.Value].Name, answerFont);
+                                size = PrintText(ref PrintItems, ref page, ref isNewPage, ref e, ref gr, pageTop, e.MarginBounds.X + e.MarginBounds.Width - scoreWidth - responseWidth, responseWidth, e.MarginBounds.Height + e.MarginBounds.Y - pageTop, question.Value == null ? " " : ((QuestionChoice)question).SelectedChoice.Name, answerFont);
                             else
                                 size = PrintText(ref PrintItems, ref page, ref isNewPage, ref e, ref gr, pageTop, e.MarginBounds.X + e.MarginBounds.Width - scoreWidth - responseWidth, responseWidth, e.MarginBounds.Height + e.MarginBounds.Y - pageTop, question.Value == null ? " " : question.Value.Value.ToString(), answerFont);
 

@@ -22,10 +22,10 @@ namespace Sollevo.ProcessAssessmentTool.Engine
         private Problem(Assessment parentAssessment, XmlNode problemNode)
         {
             mParent = parentAssessment;
-            mID = problemNode.GetAttributeText("id");
-            mName = problemNode.GetNodeText("Name");
-            this.Formula = problemNode.GetNodeText("Formula");
-            foreach (XmlNode node in problemNode.GetNodes("Set"))
+            mID = MyXml.GetAttributeText(problemNode, "id");
+            mName = MyXml.GetNodeText(problemNode, "Name");
+            this.Formula = MyXml.GetNodeText(problemNode, "Formula");
+            foreach (XmlNode node in MyXml.GetNodes(problemNode, "Set"))
             {
                 Set set = Set.Create(this, node);
 
