@@ -98,7 +98,7 @@ namespace Sollevo.ProcessAssessmentTool.Controls
 				new SizeF(width, float.MaxValue), null, out charsFitted, out linesFilled);
 
 			// Resize the control to fit the text
-			Height = linesFilled * f.Height;
+			Height = (int)Math.Ceiling(stringSize.Height);
 			g.Dispose();
 
 			isResizing = false;
