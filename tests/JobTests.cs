@@ -47,7 +47,7 @@ namespace Sollevo.ProcessAssessmentTool.Tests
                 Assert.That(Driver.Find<Label>(form, "SetName").Text, Does.StartWith("Livestock presentation Score: "));
             });
         }
-    
+
         [Test]
         public void PercentAnswerIsScoredAndFollowedUpToTheFinalScore()
         {
