@@ -20,23 +20,13 @@ namespace Sollevo.ProcessAssessmentTool.Tests
                 Driver.FollowLink(context.setForms[0], "Final Score");
                 PrintDocument document = (PrintDocument)Driver.Field(context.scoreForm, "PrintDocument");
 
-                // Runs after the form's own handler: at the first page the layout holds every
-                // page but the one just printed.
-                List<string> later = null;
-                int pages = 0;
-                document.PrintPage += (sender, e) =>
-                {
-                    if (later == null)
-                        later = ((IDictionary)Driver.Field(context.scoreForm, "PrintItems")).Values.Cast<IList>()
-                            .SelectMany(page => page.Cast<object>()).Select(item => (string)item.GetType().GetField("Text").GetValue(item)).ToList();
-                    pages++;
-                };
-
                 // Mono's PrintDocument.Print refuses to start without an installed printer, so the
                 // document's events are raised as Print raises them, on a short page of 850 x 400
                 // with margins of 100.
                 BindingFlags protectedMember = BindingFlags.Instance | BindingFlags.NonPublic;
                 typeof(PrintDocument).GetMethod("OnBeginPrint", protectedMember).Invoke(document, new object[] { new PrintEventArgs() });
+                List<string> later = null;
+                int pages = 0;
                 using (Bitmap paper = new Bitmap(850, 400))
                 using (Graphics graphics = Graphics.FromImage(paper))
                 {
@@ -45,6 +35,11 @@ namespace Sollevo.ProcessAssessmentTool.Tests
                     {
                         pageEvent = new PrintPageEventArgs(graphics, new Rectangle(100, 100, 650, 200), new Rectangle(0, 0, 850, 400), null);
                         typeof(PrintDocument).GetMethod("OnPrintPage", protectedMember).Invoke(document, new object[] { pageEvent });
+                        pages++;
+                        // After the first page the layout holds every page but the one printed.
+                        if (later == null)
+                            later = ((IDictionary)Driver.Field(context.scoreForm, "PrintItems")).Values.Cast<IList>()
+                                .SelectMany(page => page.Cast<object>()).Select(item => (string)item.GetType().GetField("Text").GetValue(item)).ToList();
                     } while (pageEvent.HasMorePages);
                 }
 
