@@ -1,8 +1,12 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using System.Xml;
 using NUnit.Framework;
 using Sollevo.ProcessAssessmentTool.Engine;
+using Sollevo.ProcessAssessmentTool.Utilities;
 
 namespace Sollevo.ProcessAssessmentTool.Tests
 {
@@ -80,6 +84,32 @@ namespace Sollevo.ProcessAssessmentTool.Tests
 
             Assert.That(() => Engine.Question.Create(mAssessment.Problems["P1"].Sets["S1"], doc.DocumentElement),
                 Throws.InvalidOperationException.With.Message.EqualTo("Unknown question type"));
+        }
+
+        [Test]
+        public void ChoiceScoreWithADotDecimalReadsTheSameUnderACommaDecimalCulture()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<Question id='Q9' type='choice'><Name>Bagging</Name><Help>Is it bagged?</Help><Choice id='1' value='2.5'>Partly</Choice></Question>");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Question question = Engine.Question.Create(null, doc.DocumentElement);
+                question.Value = 1;
+                Assert.That(question.Score, Is.EqualTo(2.5));
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        [Test]
+        public void FormulaWithAWarningCompilesAndAFailingOneNamesItsError()
+        {
+            MethodInfo formula = CodeProvider.CreateFormula("WarnedFormula", "Question", "question", "int unused; return 1;");
+            Assert.That(formula.Invoke(null, new object[] { null }), Is.EqualTo(1));
+
+            Assert.That(() => CodeProvider.CreateFormula("FailingFormula", "Question", "question", "if (question == null); return missing;"),
+                Throws.Exception.With.Message.Contains("CS0103"));
         }
 
         [Test]

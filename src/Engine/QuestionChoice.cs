@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using Sollevo.ProcessAssessmentTool.Utilities;
 
@@ -31,7 +32,7 @@ namespace Sollevo.ProcessAssessmentTool.Engine {
 			if (mSelectedChoice == null)
 				base.Score = null;
 			else
-				base.Score = double.Parse( mSelectedChoice.Value);
+				base.Score = double.Parse( mSelectedChoice.Value, CultureInfo.InvariantCulture);
 		}
 
 		public override double? Value {

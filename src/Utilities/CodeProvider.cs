@@ -46,10 +46,12 @@ namespace Sollevo.ProcessAssessmentTool.Utilities
             mParams.GenerateInMemory = true;
             mParams.GenerateExecutable = false;
             mResults = mProvider.CompileAssemblyFromSource(mParams, new string[] { code });
+            mProvider.Dispose();
 
-            // Only the first entry of the collection is carried in the exception message.
-            if (mResults.Errors.Count > 0)
-                throw new Exception(mResults.Errors[0].ToString());
+            // Warnings are passed over; only the first error is carried in the exception message.
+            foreach (CompilerError mError in mResults.Errors)
+                if (!mError.IsWarning)
+                    throw new Exception(mError.ToString());
 
             return mResults.CompiledAssembly;
         }
