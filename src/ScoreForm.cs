@@ -387,6 +387,14 @@ namespace Sollevo.ProcessAssessmentTool
                         // Print questions
                         foreach (Question question in set.Questions.Values)
                         {
+                            // A question text that does not fit takes its response and score
+                            // along: the whole row starts the next page.
+                            if (gr.MeasureString(question.Name, questionFont, e.MarginBounds.Width - 2 * sectionSpace - scoreWidth - responseWidth - endSpace).Height > e.MarginBounds.Height + e.MarginBounds.Y - pageTop)
+                            {
+                                page++;
+                                pageTop = e.MarginBounds.Y;
+                            }
+
                             // Response
                             if (question.GetType() == typeof(QuestionChoice))
                                 size = PrintText(ref PrintItems, ref page, ref isNewPage, ref e, ref gr, pageTop, e.MarginBounds.X + e.MarginBounds.Width - scoreWidth - responseWidth, responseWidth, e.MarginBounds.Height + e.MarginBounds.Y - pageTop, question.Value == null ? " " : ((QuestionChoice)question).SelectedChoice.Name, answerFont);
