@@ -254,6 +254,7 @@ namespace Sollevo.ProcessAssessmentTool
             }
             else
             {
+                if (mContext.scoreForm != null) mContext.scoreForm.Dispose();
                 mContext.scoreForm = new ScoreForm(mContext, (Assessment)Set.Parent.Parent);
                 Context.ResizeWindow(this, mContext.scoreForm);
                 mContext.scoreForm.Show();

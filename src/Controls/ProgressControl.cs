@@ -60,6 +60,7 @@ namespace Sollevo.ProcessAssessmentTool.Controls
 		{
 			if (e.Link.LinkData == null)
 			{
+				if (context.scoreForm != null) context.scoreForm.Dispose();
 				context.scoreForm = new ScoreForm(context, context.CurrentAssessment);
 				Context.ResizeWindow(ParentForm, context.scoreForm);
 				context.scoreForm.Show();
