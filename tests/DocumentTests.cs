@@ -37,7 +37,7 @@ namespace Sollevo.ProcessAssessmentTool.Tests
         string Opened(string name)
         {
             string path = Path.Combine(mOpened, name);
-            for (int i = 0; i < 100 && !File.Exists(path); i++)
+            for (int i = 0; i < 100 && (!File.Exists(path) || new FileInfo(path).Length == 0); i++)
                 Thread.Sleep(50);
             return path;
         }
