@@ -44,13 +44,14 @@ namespace Sollevo.ProcessAssessmentTool.Tests
                 // On narrow pages the question texts wrap to more lines than their responses. Over
                 // a range of page heights some comes to a page's bottom; its response and score
                 // must stand on the same page at the same top.
+                List<string> questions = context.CurrentAssessment.Problems.Values.SelectMany(p => p.Sets.Values)
+                    .SelectMany(s => s.Questions.Values).Select(q => q.Name).ToList();
                 for (int height = 150; height <= 300; height += 2)
                 {
                     int pages;
                     foreach (IList page in Print(context.scoreForm, 400, height, out pages))
                         for (int i = 0; i < page.Count; i++)
-                            if (context.CurrentAssessment.Problems.Values.SelectMany(p => p.Sets.Values).SelectMany(s => s.Questions.Values)
-                                .Any(q => q.Name == (string)Member(page[i], "Text")))
+                            if (questions.Contains((string)Member(page[i], "Text")))
                                 Assert.That(i >= 2 && Member(page[i - 1], "Top").Equals(Member(page[i], "Top"))
                                     && Member(page[i - 2], "Top").Equals(Member(page[i], "Top")), Is.True, "page height " + height);
                 }
