@@ -445,7 +445,7 @@ namespace Sollevo.ProcessAssessmentTool
                 PrintNewPage(isNewPage, ref pageTop, size, 20, e.MarginBounds.Y);
 
                 // The disclaimer spans the full margin width after the final score.
-                size = PrintText(ref PrintItems, ref page, ref isNewPage, ref e, ref gr, pageTop, e.MarginBounds.X, e.MarginBounds.Width, e.MarginBounds.Height + e.MarginBounds.Y - pageTop, "This tool has been developed based on analysis of a number of processing establishments in Australia and making inferences about the relationship between observations of the process and the hygienic quality of carcases. No guarantee is made that all factors affecting hygiene have been observed during the analysis and hence taken into account as part of the tool. The Process Assessment Tool is offered as one way that an establishment might evaluate their process if an improvement in microbiological quality of carcases is desired. It is not a precise measurement device; the scores obtained are not suitable for comparison between establishments and changes in scores will not always indicate the same sized change in hygienic quality. The value of the tool lies in leading processors through a structured process of thinking about their process and the implications of their process for microbiological quality.", helpFont, Brushes.Black);
+                size = PrintText(ref PrintItems, ref page, ref isNewPage, ref e, ref gr, pageTop, e.MarginBounds.X, e.MarginBounds.Width, e.MarginBounds.Height + e.MarginBounds.Y - pageTop, Context.Disclaimer, helpFont, Brushes.Black);
                 PrintNewPage(isNewPage, ref pageTop, size, 0, e.MarginBounds.Y);
 
             }

@@ -72,7 +72,7 @@ namespace Sollevo.ProcessAssessmentTool.Controls
 
 			this.Resize += new EventHandler(FooterControl_Resize);
 
-			Disclaimer.Text = "This tool has been developed based on analysis of a number of processing establishments in Australia and making inferences about the relationship between observations of the process and the hygienic quality of carcases. No guarantee is made that all factors affecting hygiene have been observed during the analysis and hence taken into account as part of the tool. The Process Assessment Tool is offered as one way that an establishment might evaluate their process if an improvement in microbiological quality of carcases is desired. It is not a precise measurement device; the scores obtained are not suitable for comparison between establishments and changes in scores will not always indicate the same sized change in hygienic quality. The value of the tool lies in leading processors through a structured process of thinking about their process and the implications of their process for microbiological quality.";
+			Disclaimer.Text = Context.Disclaimer;
 
 			// Called directly so the footer is already sized to the disclaimer before any resize
 			// happens. With the designer layout that is 4 + 10 = 14 px, down from the initial 48.
