@@ -219,7 +219,7 @@ namespace Sollevo.ProcessAssessmentTool
             this.Name = "ScoreForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Process Assessment Tool";
-            this.Load += new System.EventHandler(this.SetForm_Load);
+            this.Load += new System.EventHandler(this.ScoreForm_Load);
             this.pnlTop.ResumeLayout(false);
             this.pnlBottom.ResumeLayout(false);
             this.ResumeLayout(false);
@@ -244,7 +244,7 @@ namespace Sollevo.ProcessAssessmentTool
             mContext.Exit();
         }
 
-        private void SetForm_Load(object sender, EventArgs e)
+        private void ScoreForm_Load(object sender, EventArgs e)
         {
 
             // Attached events to print document
@@ -406,7 +406,7 @@ namespace Sollevo.ProcessAssessmentTool
                             // score.
                             PrintNewPage(isNewPage, ref pageTop, new SizeF(), 0, e.MarginBounds.Y);
 
-                            // Quesiton Score
+                            // Question Score
                             size = PrintText(ref PrintItems, ref page, ref isNewPage, ref e, ref gr, pageTop, e.MarginBounds.X + e.MarginBounds.Width - scoreWidth, scoreWidth, e.MarginBounds.Height + e.MarginBounds.Y - pageTop, question.Score == null ? "N/A" : question.Score.Value.ToString("0.00"), answerFont);
                             PrintNewPage(isNewPage, ref pageTop, new SizeF(), 0, e.MarginBounds.Y);
 
