@@ -138,7 +138,7 @@ namespace Sollevo.ProcessAssessmentTool.Controls
 			// Assigned after the handlers are attached so the loaded value reaches the question. A
 			// null value shows as 0, and the value must fall within the box's range or the
 			// assignment throws.
-			this.QuestionValue.Value = (decimal)(double)MyUtil.NullValue(mQuestion.Value, 0d);
+			this.QuestionValue.Value = (decimal)MyUtil.NullValue(mQuestion.Value, 0d);
 		}
 
 		private void mQuestion_Changed(object sender, ScorableEventArgs e)
@@ -150,7 +150,7 @@ namespace Sollevo.ProcessAssessmentTool.Controls
 		{
 			// The cast to int drops any fraction, so 42.7 is stored as 42. This also runs on
 			// LostFocus, which writes the value again when the box is left.
-			mQuestion.Value = (double)(int)this.QuestionValue.Value;
+			mQuestion.Value = (int)this.QuestionValue.Value;
 		}
 		#endregion
 	}

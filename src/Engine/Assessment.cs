@@ -37,8 +37,7 @@ namespace Sollevo.ProcessAssessmentTool.Engine
 		#region constructor
 		public static Assessment Create(Context parentContext, XmlNode patNode)
 		{
-			Assessment assessment = new Assessment(parentContext, patNode);
-			return assessment;
+			return new Assessment(parentContext, patNode);
 		}
 
 		public Dictionary<string, Problem> Problems = new Dictionary<string, Problem>();
