@@ -164,7 +164,7 @@ namespace Sollevo.ProcessAssessmentTool.Engine
 		/// </summary>
 		public bool Load(string fileName)
 		{
-			bool nextId = false;
+			bool previousVersion = false;
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
 			doc.Load(fileName);
@@ -172,7 +172,7 @@ namespace Sollevo.ProcessAssessmentTool.Engine
 			if (assessmentId != mID)
 			{
 				if (assessmentId == mAcceptID)
-					nextId = true;
+					previousVersion = true;
 				else
 					throw new System.InvalidOperationException(
 						"The file selected does not contain valid data for an " + mName);
@@ -190,7 +190,7 @@ namespace Sollevo.ProcessAssessmentTool.Engine
 				Question q = Problems[problemId].Sets[setId].Questions[questionId];
 				q.Value = MyUtil.IsEmpty(v) ? null : (double?)double.Parse(v);
 			}
-			return nextId;
+			return previousVersion;
 		}
 	}
 }
